@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace WELDAVIK.Weight.YH
+{
+    internal class Program
+    {
+        private static void DJ615Weight_OnReadWeight1(string id, float weight)
+        {
+            Console.WriteLine($"{id}:{weight}");
+        }
+
+        static void test()
+        {
+            // A sample frame written as hex bytes; the steps below turn it into bytes through
+            // decimal strings.
+            string str = "02 53 2d 30 30 2e 30 31 38 6b 67 65 03 04 00 01";
+            string data = "254,24,96,30,96,0,192,0,254,24,96,30,96,0,192,0,254,24";
+            List<string> Source = new List<string>();
+            string[] srcTemp = str.Split(' ');
+            foreach (var item in srcTemp)
+            {
+                int b = int.Parse(item, System.Globalization.NumberStyles.HexNumber);
+                Source.Add(b.ToString());
+            }
+            data = string.Join(",", Source);
+            string[] Source1 = data.Split(',');
+            byte[] byte2 = new byte[Source.Count];
+            for (int i = 0; i < byte2.Length; i++)
+            {
+                byte2[i] = System.Convert.ToByte(Source1[i]);
+            }
+
+            List<byte> byteFrame = new List<byte>();
+            byteFrame.AddRange(byte2);
+            byte[] val = new byte[9];
+            // Takes 9 bytes starting at offset 2, unlike the DS3 parser, which starts at offset 1
+            // and takes 8.
+            byteFrame.CopyTo(2, val, 0, 9);
+            var sr1 = Encoding.ASCII.GetString(byte2);
+            var sr2 = Encoding.ASCII.GetString(val);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace WELDAVIK.Weight.YH;
+
+/// <summary>
+/// Same native protocol as A27+E; only Type and Name differ.
+/// </summary>
+public class YHA28EWeight : YHA27EWeight
+{
+    /// <summary>
+    /// 驱动类型
+    /// </summary>
+    public override string Type => "yh_a28e";
+
+    /// <summary>
+    /// 驱动名称
+    /// </summary>
+    public override string Name => "耀华XK3190-A28+E";
+}

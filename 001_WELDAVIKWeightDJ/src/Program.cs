@@ -13,6 +13,22 @@ namespace WELDAVIK.Weight.DJ
             Console.WriteLine(id + ":" + weight.ToString());
         }
 
+        /// <summary>
+        /// 启动：&lt;port&gt; [baudRate]
+        /// </summary>
+        static void Main(string[] args)
+        {
+            int port = int.Parse(args[0]);
+            int baudRate = args.Length > 1 ? int.Parse(args[1]) : 9600;
+            DJ615Weight weight = new DJ615Weight();
+            weight.Id = "COM" + port;
+            weight.OnReadWeight += DJ615Weight_OnReadWeight1;
+            weight.Init(port, baudRate);
+            if (!weight.Open()) Console.WriteLine("打开串口失败：" + weight.Id);
+            Console.ReadLine();
+            weight.Close();
+        }
+
         private static void test()
         {
             /**

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
+using WELDAVIK.IOT.Weight;
 
 namespace WELDAVIK.Weight.YH
 {
@@ -9,6 +11,28 @@ namespace WELDAVIK.Weight.YH
         private static void DJ615Weight_OnReadWeight1(string id, float weight)
         {
             Console.WriteLine($"{id}:{weight}");
+        }
+
+        /// <summary>
+        /// 启动：&lt;type&gt; &lt;port&gt; [baudRate]；没有或未知的类型时列出各驱动
+        /// </summary>
+        static void Main(string[] args)
+        {
+            WeightBase[] weights = { new YHA27EWeight(), new YHA12EWeight(), new YHA28EWeight(), new YHA9Weight(), new YHDS3Weight() };
+            WeightBase weight = args.Length > 1 ? weights.FirstOrDefault(w => w.Type == args[0]) : null;
+            if (weight == null)
+            {
+                foreach (WeightBase w in weights) Console.WriteLine($"{w.Type}\t{w.Name}");
+                return;
+            }
+            int port = int.Parse(args[1]);
+            int baudRate = args.Length > 2 ? int.Parse(args[2]) : 9600;
+            weight.Id = "COM" + port;
+            weight.OnReadWeight += DJ615Weight_OnReadWeight1;
+            weight.Init(port, baudRate);
+            if (!weight.Open()) Console.WriteLine($"打开串口失败：{weight.Id}");
+            Console.ReadLine();
+            weight.Close();
         }
 
         static void test()

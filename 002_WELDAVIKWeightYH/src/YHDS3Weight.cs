@@ -31,16 +31,6 @@ namespace WELDAVIK.Weight.YH
         public override event ReadedWeight OnReadWeight;
 
         /// <summary>
-        /// 设备编码编号
-        /// </summary>
-        public string Id { get; set; }
-
-        /// <summary>
-        /// 重量
-        /// </summary>
-        public float Weight { get; set; }
-
-        /// <summary>
         /// 是否已经打开
         /// </summary>
         public bool Opened = false;

@@ -16,7 +16,11 @@ namespace WELDAVIK.Weight.DJ
             get { return "顶尖OS2"; }
         }
 
-        public override event WeightBase.ReadedWeight OnReadWeight;
+        public override event WeightBase.ReadedWeight OnReadWeight
+        {
+            add { OnReadWeightGlobal += value; }
+            remove { OnReadWeightGlobal -= value; }
+        }
 
         public static event WeightBase.ReadedWeight OnReadWeightGlobal;
 
@@ -35,9 +39,6 @@ namespace WELDAVIK.Weight.DJ
             base.Port = port;
             // The handler is added on every Init call, so calling Init twice adds a second copy.
             OnMyReadWeight += new MyReadedWeight(DJ615Weight_OnMyReadWeight);
-            // Copies the instance listeners into the static event at this moment; listeners added
-            // later are not forwarded, and the latest Init call decides who is notified.
-            OnReadWeightGlobal = OnReadWeight;
             return DJ615WeightNative.Init(base.Id, port, baudRate, OnMyReadWeight);
         }
 

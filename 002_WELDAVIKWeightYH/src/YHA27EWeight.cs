@@ -29,7 +29,11 @@ public class YHA27EWeight : WeightBase
     /// <summary>
     /// 定义自己的事件
     /// </summary>
-    public override event ReadedWeight OnReadWeight;
+    public override event ReadedWeight OnReadWeight
+    {
+        add { OnReadWeightGlobal += value; }
+        remove { OnReadWeightGlobal -= value; }
+    }
 
     /// <summary>
     /// 全局回调事件
@@ -50,9 +54,6 @@ public class YHA27EWeight : WeightBase
     {
         Port = port;
         OnMyReadWeight += DJ615Weight_OnMyReadWeight;
-        // The static event is overwritten on every Init, so only the handlers of the last
-        // initialised instance receive weights.
-        OnReadWeightGlobal = OnReadWeight;
         // The delegate is passed to native code; it must stay referenced for as long as the
         // library may call it back.
         return YHA27EWeightNative.YHA27_Init(Id, port, baudRate, OnMyReadWeight);

@@ -24,7 +24,11 @@ public class YHA9Weight : WeightBase
     /// <summary>
     /// 定义自己的事件
     /// </summary>
-    public override event ReadedWeight OnReadWeight;
+    public override event ReadedWeight OnReadWeight
+    {
+        add { OnReadWeightGlobal += value; }
+        remove { OnReadWeightGlobal -= value; }
+    }
 
     /// <summary>
     /// 全局回调事件
@@ -48,19 +52,16 @@ public class YHA9Weight : WeightBase
     {
         Port = port;
         OnMyReadWeight += DJ615Weight_OnMyReadWeight;
-        // Replaces any earlier global handlers, so the instance initialised last decides who gets
-        // all A9 weights.
-        OnReadWeightGlobal = OnReadWeight;
         return YHA9WeightNative.Init(Id, port, baudRate, OnMyReadWeight);
     }
 
     /// <summary>
-    /// Static, so the id from the native side, not the instance, tells which device a weight
-    /// belongs to.
+    /// The id from the native side, not the instance, tells which device a weight belongs to.
     /// </summary>
-    private static void DJ615Weight_OnMyReadWeight(IntPtr idInt, float weight)
+    private void DJ615Weight_OnMyReadWeight(IntPtr idInt, float weight)
     {
         string? id = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(idInt);
+        Weight = weight;
         if (OnReadWeightGlobal != null) OnReadWeightGlobal(id, weight);
     }
 

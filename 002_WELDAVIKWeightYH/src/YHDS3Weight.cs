@@ -82,8 +82,8 @@ namespace WELDAVIK.Weight.YH
                     // the next frame start.
                     if (bg == 2)
                     {
-                        int count = SP.ReadBufferSize;
-                        if (count < 12) return;
+                        int count = SP.BytesToRead;
+                        if (count < 11) return;
                         //然后按字节一个一个读取可以读到后面的各位
                         byte[] buf = new byte[12];
                         buf[0] = bg;

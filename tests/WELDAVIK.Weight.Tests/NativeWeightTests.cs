@@ -19,9 +19,14 @@ namespace WELDAVIK.Weight.Tests
         {
             using ScaleLine line = new ScaleLine(port);
             WeightBase weight = line.Start((WeightBase)Activator.CreateInstance(driver));
+            // Init 之后才加的监听也收到重量
+            float late = 0;
+            weight.OnReadWeight += (id, w) => late = w;
             Assert.Equal($"COM{port}:-0.018", line.Send("\u0002S-00.018kge\u0003\u0004\u0000\u0001"));
             Assert.Equal($"COM{port}:12.345", line.Send("\u0002S+12.345kge\u0003\u0004\u0000\u0001"));
+            Assert.Equal(12.345f, weight.Weight);
             Assert.True(weight.Close());
+            Assert.Equal(12.345f, late);
         }
     }
 }

@@ -16,6 +16,9 @@ namespace WELDAVIK.Weight.Tests
             using ScaleLine line = new ScaleLine(84);
             WeightBase weight = line.Start(new YHDS3Weight());
             Assert.Equal("COM84:0", line.Next());
+            // 只到了一部分的帧不解析
+            line.Write("\u0002000123");
+            Assert.Null(line.Next(1000));
             Assert.Equal("COM84:123.45", line.Send(Ds3Frame));
             Assert.True(weight.Close());
         }

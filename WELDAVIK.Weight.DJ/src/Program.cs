@@ -8,7 +8,7 @@ namespace WELDAVIK.Weight.DJ
 {
     class Program
     {
-        private static void DJ615Weight_OnReadWeight1(string id, float weight)
+        private static void Weight_OnReadWeight(string id, float weight)
         {
             Console.WriteLine(id + ":" + weight.ToString());
         }
@@ -22,7 +22,7 @@ namespace WELDAVIK.Weight.DJ
             int baudRate = args.Length > 1 ? int.Parse(args[1]) : 9600;
             DJ615Weight weight = new DJ615Weight();
             weight.Id = "COM" + port;
-            weight.OnReadWeight += DJ615Weight_OnReadWeight1;
+            weight.OnReadWeight += Weight_OnReadWeight;
             weight.Init(port, baudRate);
             if (!weight.Open()) Console.WriteLine("打开串口失败：" + weight.Id);
             Console.ReadLine();

@@ -8,7 +8,7 @@ namespace WELDAVIK.Weight.YH
 {
     internal class Program
     {
-        private static void DJ615Weight_OnReadWeight1(string id, float weight)
+        private static void Weight_OnReadWeight(string id, float weight)
         {
             Console.WriteLine($"{id}:{weight}");
         }
@@ -28,7 +28,7 @@ namespace WELDAVIK.Weight.YH
             int port = int.Parse(args[1]);
             int baudRate = args.Length > 2 ? int.Parse(args[2]) : 9600;
             weight.Id = "COM" + port;
-            weight.OnReadWeight += DJ615Weight_OnReadWeight1;
+            weight.OnReadWeight += Weight_OnReadWeight;
             weight.Init(port, baudRate);
             if (!weight.Open()) Console.WriteLine($"打开串口失败：{weight.Id}");
             Console.ReadLine();

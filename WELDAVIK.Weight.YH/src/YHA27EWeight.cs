@@ -53,7 +53,7 @@ public class YHA27EWeight : WeightBase
     public override bool Init(int port, int baudRate = 9600, string extendData = null)
     {
         Port = port;
-        OnMyReadWeight += DJ615Weight_OnMyReadWeight;
+        OnMyReadWeight += YHA27EWeight_OnMyReadWeight;
         // The delegate is passed to native code; it must stay referenced for as long as the
         // library may call it back.
         return YHA27EWeightNative.YHA27_Init(Id, port, baudRate, OnMyReadWeight);
@@ -63,7 +63,7 @@ public class YHA27EWeight : WeightBase
     /// The id arrives as a native ANSI string pointer and is marshalled into a managed string
     /// before forwarding.
     /// </summary>
-    private void DJ615Weight_OnMyReadWeight(IntPtr idInt, float weight)
+    private void YHA27EWeight_OnMyReadWeight(IntPtr idInt, float weight)
     {
         string id = Marshal.PtrToStringAnsi(idInt);
         Weight = weight;

@@ -51,14 +51,14 @@ public class YHA9Weight : WeightBase
     public override bool Init(int port, int baudRate = 9600, string extendData = null)
     {
         Port = port;
-        OnMyReadWeight += DJ615Weight_OnMyReadWeight;
+        OnMyReadWeight += YHA9Weight_OnMyReadWeight;
         return YHA9WeightNative.Init(Id, port, baudRate, OnMyReadWeight);
     }
 
     /// <summary>
     /// The id from the native side, not the instance, tells which device a weight belongs to.
     /// </summary>
-    private void DJ615Weight_OnMyReadWeight(IntPtr idInt, float weight)
+    private void YHA9Weight_OnMyReadWeight(IntPtr idInt, float weight)
     {
         string? id = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(idInt);
         Weight = weight;

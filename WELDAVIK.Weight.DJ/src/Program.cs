@@ -53,20 +53,20 @@ namespace WELDAVIK.Weight.DJ
 
             string values = "02 53 2d 30 30 2e 30 31 38 6b 67 65 03 04 00 01";
             // The literal is always replaced below before it is read.
-            string strss = "254,24,96,30,96,0,192,0,254,24,96,30,96,0,192,0,254,24";
-            List<string> aa = new List<string>();
+            string decimalText = "254,24,96,30,96,0,192,0,254,24,96,30,96,0,192,0,254,24";
+            List<string> decimals = new List<string>();
             // Each space-separated token is parsed as hex, so "2d" becomes 45 and "6b" becomes
             // 107; a token that is not hex throws.
             foreach(string s in values.Split(' '))
             {
                 int i=   Int32.Parse(s, System.Globalization.NumberStyles.HexNumber);
-                aa.Add(i.ToString());
+                decimals.Add(i.ToString());
             }
             // The decimal strings are joined and split again, then converted to bytes; a value
             // above 255 would make Convert.ToByte throw.
-            strss = string.Join(",", aa);
-            string[] vals = strss.Split(',');
-            byte[] bys = new byte[aa.Count];
+            decimalText = string.Join(",", decimals);
+            string[] vals = decimalText.Split(',');
+            byte[] bys = new byte[decimals.Count];
            
             for(int i=0;i<bys.Length;i++)
             {
@@ -76,13 +76,13 @@ namespace WELDAVIK.Weight.DJ
             bytes.AddRange(bys);
            
             byte[] newBytes = new byte[9];
-            // Takes the nine bytes from index 2, the sign through the last weight digit, so s9
-            // reads as the signed weight text "-00.018".
+            // Takes the nine bytes from index 2, the sign through the last weight digit, so
+            // weightText reads as the signed weight text "-00.018".
             bytes.CopyTo(2, newBytes, 0, 9);
 
-            string ss = Encoding.ASCII.GetString(bys);
+            string frameText = Encoding.ASCII.GetString(bys);
 
-            string s9 = Encoding.ASCII.GetString(newBytes);
+            string weightText = Encoding.ASCII.GetString(newBytes);
         }
     }
 }

@@ -62,8 +62,8 @@ namespace WELDAVIK.Weight.YH
             // Takes 9 bytes starting at offset 2, unlike the DS3 parser, which starts at offset 1
             // and takes 8.
             byteFrame.CopyTo(2, val, 0, 9);
-            var sr1 = Encoding.ASCII.GetString(byte2);
-            var sr2 = Encoding.ASCII.GetString(val);
+            var frameText = Encoding.ASCII.GetString(byte2);
+            var weightText = Encoding.ASCII.GetString(val);
         }
     }
 }

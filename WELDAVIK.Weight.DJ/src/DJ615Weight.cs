@@ -57,14 +57,12 @@ namespace WELDAVIK.Weight.DJ
 
         public override bool Open()
         {
-            bool result = DJ615WeightNative.Open();
-            return result;
+            return DJ615WeightNative.Open();
         }
 
         public override bool Close()
         {
-            bool result = DJ615WeightNative.Close();
-            return result;
+            return DJ615WeightNative.Close();
         }
 
         public delegate void MyReadedWeight(IntPtr id, float weight);

@@ -76,8 +76,7 @@ public class YHA27EWeight : WeightBase
     /// <returns></returns>
     public override bool Open()
     {
-        bool ret = YHA27EWeightNative.YHA27_Open();
-        return ret;
+        return YHA27EWeightNative.YHA27_Open();
     }
 
     /// <summary>
@@ -86,7 +85,6 @@ public class YHA27EWeight : WeightBase
     /// <returns></returns>
     public override bool Close()
     {
-        bool ret = YHA27EWeightNative.YHA27_Close();
-        return ret;
+        return YHA27EWeightNative.YHA27_Close();
     }
 }

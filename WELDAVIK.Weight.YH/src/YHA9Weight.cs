@@ -71,8 +71,7 @@ public class YHA9Weight : WeightBase
     /// <returns></returns>
     public override bool Open()
     {
-        bool ret = YHA9WeightNative.Open();
-        return ret;
+        return YHA9WeightNative.Open();
     }
 
     /// <summary>
@@ -81,7 +80,6 @@ public class YHA9Weight : WeightBase
     /// <returns></returns>
     public override bool Close()
     {
-        bool ret = YHA9WeightNative.Close();
-        return ret;
+        return YHA9WeightNative.Close();
     }
 }

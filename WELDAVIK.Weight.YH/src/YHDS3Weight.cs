@@ -82,8 +82,7 @@ namespace WELDAVIK.Weight.YH
                     // the next frame start.
                     if (bg == 2)
                     {
-                        int count = SP.BytesToRead;
-                        if (count < 11) return;
+                        if (SP.BytesToRead < 11) return;
                         //然后按字节一个一个读取可以读到后面的各位
                         byte[] buf = new byte[12];
                         buf[0] = bg;
@@ -124,7 +123,6 @@ namespace WELDAVIK.Weight.YH
         /// 第1~8字节：ASCII码重量，末两位为小数
         private float ConvertWeight(List<byte> byteFrame)
         {
-            float weight = 0.0f;
             //截取重量
             byte[] val = new byte[8];
             byteFrame.CopyTo(1, val, 0, 8);
@@ -134,8 +132,7 @@ namespace WELDAVIK.Weight.YH
                 weightStr = weightStr.Insert(weightStr.Length - 2, ".");
             }
             // Throws FormatException on non-numeric bytes; the caller catches it and logs it.
-            weight = float.Parse(weightStr);
-            return weight;
+            return float.Parse(weightStr);
         }
 
         /// <summary>
@@ -162,8 +159,7 @@ namespace WELDAVIK.Weight.YH
             }
             catch (Exception ex)
             {
-                string message = string.Format("YH DS3串口打开失败：{0} ", ex.Message);
-                Console.WriteLine(message);
+                Console.WriteLine("YH DS3串口打开失败：{0} ", ex.Message);
             }
             return result;
         }

@@ -38,7 +38,7 @@ namespace WELDAVIK.Weight.DJ
         {
             base.Port = port;
             // The handler is added on every Init call, so calling Init twice adds a second copy.
-            OnMyReadWeight += new MyReadedWeight(DJ615Weight_OnMyReadWeight);
+            OnMyReadWeight += DJ615Weight_OnMyReadWeight;
             return DJ615WeightNative.Init(base.Id, port, baudRate, OnMyReadWeight);
         }
 

@@ -60,7 +60,7 @@ public class YHA9Weight : WeightBase
     /// </summary>
     private void YHA9Weight_OnMyReadWeight(IntPtr idInt, float weight)
     {
-        string? id = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(idInt);
+        string id = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(idInt);
         Weight = weight;
         if (OnReadWeightGlobal != null) OnReadWeightGlobal(id, weight);
     }

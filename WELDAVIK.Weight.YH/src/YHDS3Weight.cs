@@ -111,7 +111,7 @@ namespace WELDAVIK.Weight.YH
             catch (Exception ex)
             {
                 // Parse and port errors are only logged; the event handler never throws.
-                Console.WriteLine($"串口操作失败：" + ex.Message);
+                Console.WriteLine("串口操作失败：" + ex.Message);
             }
         }
         /// <summary>
